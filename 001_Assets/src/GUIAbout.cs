@@ -97,7 +97,7 @@ public IEnumerator BuyNow(){
 			XCstarted=false;
 		}
 	} else buyURL="https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=LICENSE_BUTTON_ID";
-	if (Application.platform==RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open",buyURL);
+	if (Application.platform==RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open",buyURL);
 	else Application.OpenURL(buyURL);
 	if (useXC) StartCoroutine(DelayedVerification("4.95"));
 }
@@ -127,7 +127,7 @@ public IEnumerator BuyTokens(){
 			XCstarted=false;
 		}
 	} else buyURL="https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=TOKENS_BUTTON_ID";
-	if (Application.platform==RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open",buyURL);
+	if (Application.platform==RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open",buyURL);
 	else Application.OpenURL(buyURL);
 	if (useXC) StartCoroutine(DelayedVerification("0.99"));
 }
@@ -157,7 +157,7 @@ public IEnumerator BuySubscription(){
 			XCstarted=false;
 		}
 	} else buyURL="https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=SUBSCRIPTION_BUTTON_ID";
-	if (Application.platform==RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open",buyURL);
+	if (Application.platform==RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open",buyURL);
 	else Application.OpenURL(buyURL);
 	if (useXC) StartCoroutine(DelayedVerification("4.95"));
 }
@@ -387,16 +387,16 @@ public virtual void OnGUI()
 			if (GUISettingss.defaultLanguage==gLanguages.Spanish)GUI.Label(new Rect(maxwidth/2-240,maxheight/2+45,340,80),LanguageManager.GetText("AboutSendEmail") ,CustomText);
 			else GUI.Label(new Rect(maxwidth/2-240,maxheight/2+60,340,60),LanguageManager.GetText("AboutSendEmail") + " info@gamestudio.example.",CustomText);
 			if (GUI.Button(new Rect(maxwidth/2+120,maxheight/2+40,120,60),LanguageManager.GetText("Email")))
-				if (Application.platform==RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open","mailto:info@gamestudio.example?subject=" + gameNameURL+"-"+theplatform);
+				if (Application.platform==RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open","mailto:info@gamestudio.example?subject=" + gameNameURL+"-"+theplatform);
 				else Application.OpenURL("mailto:info@gamestudio.example?subject=" + System.Uri.EscapeDataString(gameNameURL+"-"+theplatform));
 				if (GUISettingss.defaultLanguage==gLanguages.Spanish)GUI.Label(new Rect(maxwidth/2-240,maxheight/2+115,340,80),LanguageManager.GetText("AboutMoreGames") ,CustomText);
 				else GUI.Label(new Rect(maxwidth/2-240,maxheight/2+130,340,60),LanguageManager.GetText("AboutMoreGames") + " www.gamestudio.example.",CustomText);
 			if (GUI.Button(new Rect(maxwidth/2+120,maxheight/2+110,120,60),LanguageManager.GetText("Website")))
-				if (Application.platform==RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open","http://www.gamestudio.example/");
+				if (Application.platform==RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open","http://www.gamestudio.example/");
 				else Application.OpenURL("http://www.gamestudio.example/");
 			GUI.Label(new Rect(maxwidth/2-240,maxheight/2+200,340,80),LanguageManager.GetText("AboutSupport") ,CustomText);
 			if (GUI.Button(new Rect(maxwidth/2+120,maxheight/2+180,120,60),LanguageManager.GetText("Support")))
-				if (Application.platform==RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open","http://www.gamestudio.example/Support/index.html");
+				if (Application.platform==RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open","http://www.gamestudio.example/Support/index.html");
 				else Application.OpenURL("http://www.gamestudio.example/Support/index.html");
 		}
 		CustomText.alignment=TextAnchor.UpperLeft;
@@ -528,7 +528,7 @@ public IEnumerator checkRegister(){
 					theresult=theresult.Replace("<br","");
 					var lines=theresult.Split('>');
 					theresult=lines[1];
-					tempkoins=UnityScript.Lang.UnityBuiltins.parseInt(lines[2]);
+					tempkoins=int.Parse(lines[2]);
 				}
 			}
 			if (theresult==null){
@@ -544,7 +544,7 @@ public IEnumerator checkRegister(){
 						theresult=theresult.Replace("<br","");
 						var lines=theresult.Split('>');
 						theresult=lines[1];
-						tempkoins=UnityScript.Lang.UnityBuiltins.parseInt(lines[2]);
+						tempkoins=int.Parse(lines[2]);
 					}
 				}
 			}
