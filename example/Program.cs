@@ -40,6 +40,8 @@ public class Start
 
 	public Start(string scene)
 	{
+		// The Personal folder is $HOME, as in Unity's Mono on Linux (.NET gives $HOME/Documents, or nothing where that is missing).
+		Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
 		Scenes.Register();
 		Engine.LoadScene(scene);
 	}
