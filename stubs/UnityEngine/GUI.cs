@@ -114,8 +114,10 @@ namespace UnityEngine
 		}
 		public static void EndGroup() => offsets.Pop();
 
+		// As in Unity, the scroll position is kept within the view: from 0 to the view's size less the visible size.
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
 		{
+			scrollPosition = new Vector2(Math.Clamp(scrollPosition.x, 0, Math.Max(0, viewRect.width - position.width)), Math.Clamp(scrollPosition.y, 0, Math.Max(0, viewRect.height - position.height)));
 			Record("ScrollView", position, $"view {viewRect.width:0}x{viewRect.height:0} at {scrollPosition.x:0},{scrollPosition.y:0}", null);
 			BeginGroup(new Rect(position.x - scrollPosition.x, position.y - scrollPosition.y, 0, 0));
 			return scrollPosition;

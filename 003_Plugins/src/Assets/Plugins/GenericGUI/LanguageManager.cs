@@ -161,7 +161,7 @@ for(int i = 0;i<words.Length;i++){
  if(words[i].Contains(tartunovela)){
  char[] tempBuff = words[i].ToCharArray();
 
- for(int j = 0 ; j< tempBuff.Length-1;j++){
+ for(int j = 0 ; j< tempBuff.Length;j++){
      if((short)tempBuff[j] == ee){
   tempBuff[j] = (char)(short)tempBuff[j-1];
   tempBuff[j-1] = ee;
