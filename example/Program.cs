@@ -51,11 +51,12 @@ public class Start
 	public void Step()
 	{
 		float t = Time.time;
+		string scene = Application.loadedLevelName;
 		Engine.Step();
 		string now = string.Join("\n", GUI.LastFrame.Select(c => c.ToString()));
 		if (now == shown) return;
 		shown = now;
-		Engine.Output("== t=" + t.ToString("0.00", CultureInfo.InvariantCulture) + " " + Application.loadedLevelName + (now.Length > 0 ? "\n" + now : ""));
+		Engine.Output("== t=" + t.ToString("0.00", CultureInfo.InvariantCulture) + " " + scene + (now.Length > 0 ? "\n" + now : ""));
 	}
 
 	void Pointer(string x, string y, TouchPhase phase)

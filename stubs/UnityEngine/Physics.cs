@@ -68,11 +68,14 @@ namespace UnityEngine
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 
-		// The nearest collider box on the mask's layers; a tie goes to the box whose centre is nearest the ray.
+		// The nearest collider box on the mask's layers; a tie (tops within Tie of each other, as the boxes of a
+		// leaning stack of checkers are) goes to the box whose centre is nearest the ray.
+		const float Tie = 0.1f;
+
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			float best = float.MaxValue, bestOff = float.MaxValue;
+			var hits = new System.Collections.Generic.List<(Collider c, float t, float off)>();
 			foreach (GameObject go in Engine.objects.ToList())
 			{
 				if (!go.activeInHierarchy || ((1 << go.layer) & layerMask) == 0) continue;
@@ -80,16 +83,14 @@ namespace UnityEngine
 				{
 					if (!c.enabled || !c.Bounds(out Vector3 min, out Vector3 max) || !Slab(ray, min, max, out float t) || t > maxDistance) continue;
 					Vector3 centre = (min + max) / 2, toCentre = centre - ray.origin;
-					float off = (toCentre - ray.direction * Vector3.Dot(toCentre, ray.direction)).magnitude;
-					if (t < best - 1e-4f || (t < best + 1e-4f && off < bestOff))
-					{
-						best = t;
-						bestOff = off;
-						hitInfo = new RaycastHit { collider = c, distance = t, point = ray.origin + ray.direction * t };
-					}
+					hits.Add((c, t, (toCentre - ray.direction * Vector3.Dot(toCentre, ray.direction)).magnitude));
 				}
 			}
-			return hitInfo.collider != null;
+			if (hits.Count == 0) return false;
+			float nearest = hits.Min(h => h.t);
+			var best = hits.Where(h => h.t <= nearest + Tie).OrderBy(h => h.off).First();
+			hitInfo = new RaycastHit { collider = best.c, distance = best.t, point = ray.origin + ray.direction * best.t };
+			return true;
 		}
 
 		static bool Slab(Ray ray, Vector3 min, Vector3 max, out float t)
