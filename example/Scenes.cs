@@ -57,7 +57,8 @@ public static class Scenes
 		return cam;
 	}
 
-	static string Shipped(string path) => Path.Combine(AppContext.BaseDirectory, path);
+	// A text shipped beside the program (a path relative to it, or a full one), named after its file.
+	static TextAsset Shipped(string path) => new TextAsset(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, path)));
 
 	static void Splash()
 	{
@@ -87,7 +88,7 @@ public static class Scenes
 		intro.AddComponent<AudioSource>().clip = new AudioClip("IntroSound", 4);
 		Add<PlayIntroSound>(intro).appStore = Store;
 		Add<LanguageManager>(Make("LanguageManager", 0, 0, 0)).langFiles =
-			Directory.GetFiles(Shipped("Languages"), "*.txt").Select(f => new TextAsset(Path.GetFileNameWithoutExtension(f), File.ReadAllBytes(f))).ToArray();
+			Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Languages"), "*.txt").Select(Shipped).ToArray();
 		GameObject radio = Make("RadioStation", 0, 0, 0);
 		radio.AddComponent<AudioSource>();
 		Add<RadioStation>(radio);
@@ -214,6 +215,6 @@ public static class Scenes
 	static void Instructions()
 	{
 		MainCamera(0, 10, 0, 5);
-		Add<GUIInstructions>(Make("Instructions", 0, 0, 0)).hindi = new TextAsset("Hindi", File.ReadAllBytes(Shipped("Scripts/Hindi.txt")));
+		Add<GUIInstructions>(Make("Instructions", 0, 0, 0)).hindi = Shipped("Scripts/Hindi.txt");
 	}
 }

@@ -112,12 +112,6 @@ namespace UnityEngine
 			time += Time.deltaTime;
 		}
 
-		public static void Run(float seconds)
-		{
-			double end = time + seconds - 1e-6;
-			while (time < end) Step();
-		}
-
 		// Back to a fresh engine: no objects, time 0, default platform, empty preferences (for tests).
 		public static void Reset()
 		{
