@@ -1240,12 +1240,14 @@ public class PlayerController : MonoBehaviour {
 			GetComponent<AudioSource>().Play();
 			GI.gameOver = true;
 			GUISettingss.gameChain = string.Empty;
+			PlayerPrefs.SetString("CurrentState", GUISettingss.gameChain);
 		}else if(player_2_BearOff.childCount == 15){
 			playersStatus[0] = LanguageManager.GetText("Loser");
 			playersStatus[1] = LanguageManager.GetText("Winner");
 			GetComponent<AudioSource>().Play();
 			GI.gameOver = true;
 			GUISettingss.gameChain = string.Empty;
+			PlayerPrefs.SetString("CurrentState", GUISettingss.gameChain);
 		}else{
 		
 		if(currentPlayer == 0){
@@ -1651,6 +1653,7 @@ public class PlayerController : MonoBehaviour {
 		
 		resultCheckers += currentPlayer;
 		GUISettingss.gameChain = resultCheckers;
+		PlayerPrefs.SetString("CurrentState", GUISettingss.gameChain);
 		
 	}
 	

@@ -17,6 +17,7 @@ public class TrialControl : MonoBehaviour
 			{
 				GUISettingss.moves = 0;
 				GUISettingss.gameChain = "";
+				PlayerPrefs.SetString("CurrentState", GUISettingss.gameChain);
 				Application.LoadLevel("About");
 			}
 			else
