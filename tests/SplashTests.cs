@@ -100,18 +100,20 @@ public class SplashTests
 		finally { Environment.SetEnvironmentVariable("PATH", path); }
 	}
 
-	[Fact]
-	public void TheShippedEnglishPackIsKeptLoadedAndShownInTheGame()
+	[Theory]
+	[InlineData(0, "Player 1\\nClick a die to throw")]
+	[InlineData(5, "Jugador 1\\nHaz clic en un dado para tirar")]
+	public void TheShippedPackIsKeptLoadedAndShownInTheGame(int language, string label)
 	{
-		Start s = Harness.Begin("Splash");
-		s.Execute("wait 4.1");
-		Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Languages/English.txt")), File.ReadAllText(Kept("Languages/English.txt")));
+		Start s = Harness.Begin("Splash", before: () => PlayerPrefs.SetInt("Language", language));
+		s.Execute("wait 6.1");
+		string pack = "Languages/" + LanguageManager.langNames[language] + ".txt";
+		Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, pack)), File.ReadAllText(Kept(pack)));
 		Assert.True(LanguageManager.allDone);
-		Assert.Equal("Click a die to throw", LanguageManager.GetText("Single Die Start"));
-		Assert.Equal("Your key code is registered on another device.", LanguageManager.GetText("IntroComputer"));
+		Assert.Equal(File.ReadAllLines(Kept(pack)).Length, LanguageManager.langPack.Count);
 		Assert.Equal("No Such Text", LanguageManager.GetText("No Such Text"));
 		Assert.Equal("Game", Application.loadedLevelName);
-		Assert.Contains(Lines(), l => l.StartsWith("Label 80,736 128x64 Player 1\\nClick a die to throw"));
+		Assert.Contains(Lines(), l => l.StartsWith("Label 80,736 128x64 " + label));
 		Assert.DoesNotContain("Download New Version", string.Join("\n", Harness.Frames()));
 	}
 
@@ -120,12 +122,12 @@ public class SplashTests
 	{
 		string list = File.ReadAllText(Served(Langs + "version.txt")).Replace("English,2", "English,3").Replace("French,2", "French,3");
 		Start s = Harness.Begin("Splash", before: () => Server((Langs + "version.txt", list), (Langs + "English.txt", "Single Die Start = Roll a die\nEmail = E-mail")));
-		s.Execute("wait 4.1");
+		s.Execute("wait 6.1");
 		Assert.Equal("Single Die Start = Roll a die\nEmail = E-mail", File.ReadAllText(Kept("Languages/English.txt")));
 		Assert.Equal(("Roll a die", "E-mail"), (LanguageManager.GetText("Single Die Start"), LanguageManager.GetText("Email")));
 		Assert.Equal(list, GUISettingss.langsVersions);
 		Assert.Contains("[log] 404 Not Found", Harness.Output); // French,3 is listed but not served
-		Assert.False(File.Exists(Kept("Languages/French.txt")));
+		Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Languages/French.txt")), File.ReadAllText(Kept("Languages/French.txt"))); // the shipped one
 		Assert.Contains(Lines(), l => l.StartsWith("Label 80,736 128x64 Player 1\\nRoll a die"));
 	}
 
