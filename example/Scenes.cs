@@ -85,7 +85,7 @@ public static class Scenes
 		Add<Mirror>(Make("GameLogoReflection", 0, -0.48f, 0)).original = gameLogo;
 
 		GameObject intro = Make("Intro", 0, 0, 0);
-		intro.AddComponent<AudioSource>().clip = new AudioClip("IntroSound", 4);
+		intro.AddComponent<AudioSource>().clip = new AudioClip("IntroSound", 6);
 		Add<PlayIntroSound>(intro).appStore = Store;
 		Add<LanguageManager>(Make("LanguageManager", 0, 0, 0)).langFiles =
 			Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Languages"), "*.txt").Select(Shipped).ToArray();

@@ -22,7 +22,7 @@ public class InstructionsTests
 	static GUI.Control Rules(int language)
 	{
 		Start s = Harness.Begin("Splash", before: Home("Language=" + language));
-		s.Execute("wait 5");
+		s.Execute("wait 7");
 		s.Execute("load Instructions");
 		s.Execute("wait 1");
 		Assert.Equal("Instructions", Application.loadedLevelName);
@@ -93,11 +93,11 @@ public class InstructionsTests
 	{
 		const string pack = "Player 1 = اللاعب 1\n";
 		Start s = Harness.Begin("Splash", RuntimePlatform.Android, before: Home("Language=10", "Arabic", pack));
-		s.Execute("wait 5");
+		s.Execute("wait 7");
 		Assert.Contains(GUI.LastFrame, c => c.Text != null && c.Text.StartsWith("1 \uFE90\uFECB\uFEFC\uFEDF\uFE8D\n"));
 		Assert.Equal("Player 2", LanguageManager.GetText("Player 2"));
 		s = Harness.Begin("Splash", RuntimePlatform.Android, before: Home("Language=1", "French", pack));
-		s.Execute("wait 5");
+		s.Execute("wait 7");
 		Assert.Equal("اللاعب 1", LanguageManager.GetText("Player 1"));
 	}
 

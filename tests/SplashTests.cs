@@ -51,7 +51,7 @@ public class SplashTests
 		Assert.Equal((false, 0.25f, 0.75f, "saved"), (GUISettingss.showInstructions, GUISettingss.volumeFX, GUISettingss.volumeBG, GUISettingss.gameChain));
 		Assert.Equal(5, PlayerPrefs.GetInt("Runs", 0));
 		GUISettingss.gameChain = string.Empty;
-		s.Execute("wait 3.9");
+		s.Execute("wait 5.9");
 		Assert.Equal("Splash", Application.loadedLevelName);
 		Assert.False(GUIAbout.unlocked); // no stored address: a trial
 		s.Execute("wait 0.2");
@@ -150,7 +150,7 @@ public class SplashTests
 	public void TheRadioPlaysObfuscatedSongsOneAfterAnotherThroughSceneChanges()
 	{
 		Start s = Harness.Begin("Splash", before: () => PlayerPrefs.SetFloat("VolumeBG", 0.8f));
-		s.Execute("wait 4.1");
+		s.Execute("wait 5.9");
 		Assert.Empty(Radio()); // not during the splash
 		while (Radio().Length == 0 && Time.time < 20) s.Step();
 		float first = Time.time;
@@ -174,14 +174,13 @@ public class SplashTests
 	{
 		Start s = Harness.Begin("Splash", before: () =>
 		{
-			Application.internetReachability = NetworkReachability.NotReachable;
-			Server(("www.baknogames.com/audio/backgammonurl.txt", null), ("www.baknogames.com/audio/backgammonsongs.txt", null));
+			Environment.SetEnvironmentVariable("WWW_ROOT", Path.Combine(Path.GetTempPath(), "backgammon-tests", Guid.NewGuid().ToString("N")));
 			Directory.CreateDirectory(Kept("Songs"));
 			File.WriteAllText(Kept("Songs/songs.txt"), "Morning Dice,quabeTix Band,95\nDoubles Blues,quabeTix Band,120\nBear Off,quabeTix Band,80");
 			File.WriteAllBytes(Kept("Songs/BearOff.ogg"), Enumerable.Repeat((byte)0xFF, 88200).ToArray());
 			File.WriteAllBytes(Kept("Songs/DoublesBlues.ogg"), Enumerable.Repeat((byte)0xFF, 2 * 88200).ToArray());
 		});
-		s.Execute("wait 10");
+		s.Execute("wait 12");
 		Assert.Equal(new[] { "[audio] RadioStation Temp" }, Radio());
 		AudioClip clip = Harness.Named("RadioStation").GetComponent<AudioSource>().clip;
 		Assert.Contains(clip.length, new[] { 1f, 2f }); // Bear Off or Doubles Blues, never Morning Dice

@@ -121,7 +121,6 @@ namespace UnityEngine
 			time = 0;
 			pendingLevel = null;
 			Application.platform = RuntimePlatform.LinuxPlayer;
-			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			PlayerPrefs.values = null;
 			Input.EndFrame();
 			Input.ReleaseButton();
@@ -155,7 +154,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		// Offline when the web server's folder does not exist.
+		public static NetworkReachability internetReachability => Directory.Exists(WWW.Root) ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 		public static string loadedLevelName { get; internal set; } = string.Empty;
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
 		public static void OpenURL(string url) => Engine.Output("[url] " + url);

@@ -35,9 +35,17 @@ namespace UnityEngine
 		{
 			if (url.StartsWith("file://")) return url.Substring(7);
 			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || (uri.Scheme != "http" && uri.Scheme != "https")) return null;
-			string root = Environment.GetEnvironmentVariable("WWW_ROOT");
-			if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "www");
-			return Path.Combine(root, uri.Host, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'));
+			return Path.Combine(Root, uri.Host, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'));
+		}
+
+		// The web server's folder: WWW_ROOT, else the copied stubs/www.
+		internal static string Root
+		{
+			get
+			{
+				string root = Environment.GetEnvironmentVariable("WWW_ROOT");
+				return string.IsNullOrEmpty(root) ? Path.Combine(AppContext.BaseDirectory, "www") : root;
+			}
 		}
 
 		// A clip named after the file, as long as its bytes would last as 16-bit mono sound at 44.1 kHz.
