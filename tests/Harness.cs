@@ -18,7 +18,7 @@ public static class Harness
 		Engine.Reset();
 		Output = new List<string>();
 		Engine.Output = Output.Add;
-		string home = Path.Combine(Path.GetTempPath(), "backgammon-tests", Guid.NewGuid().ToString("N"));
+		string home = Harness.NewFolder();
 		Directory.CreateDirectory(home);
 		Environment.SetEnvironmentVariable("HOME", home);
 		Environment.SetEnvironmentVariable("WWW_ROOT", null);
@@ -38,6 +38,9 @@ public static class Harness
 		before?.Invoke();
 		return new Start(scene);
 	}
+
+	// A folder path of the test's own under the temp folder, not yet made.
+	public static string NewFolder() => Path.Combine(Path.GetTempPath(), "backgammon-tests", Guid.NewGuid().ToString("N"));
 
 	public static T Find<T>() where T : Component => Engine.Objects.Select(g => g.GetComponent<T>()).First(c => c != null);
 

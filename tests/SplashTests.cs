@@ -16,7 +16,7 @@ public class SplashTests
 	// A web server of the test's own (WWW_ROOT): a copy of the shipped one with some files changed (null: removed).
 	static void Server(params (string file, string text)[] changes)
 	{
-		string root = Path.Combine(Path.GetTempPath(), "backgammon-tests", Guid.NewGuid().ToString("N"));
+		string root = Harness.NewFolder();
 		foreach (string f in Directory.GetFiles(Served(""), "*", SearchOption.AllDirectories))
 		{
 			string to = Path.Combine(root, Path.GetRelativePath(Served(""), f));
@@ -81,7 +81,7 @@ public class SplashTests
 	[InlineData(RuntimePlatform.OSXPlayer, "MacOSX")]
 	public void ANewMajorVersionOffersTheDownload(RuntimePlatform platform, string folder)
 	{
-		string bin = Path.Combine(Path.GetTempPath(), "backgammon-tests", Guid.NewGuid().ToString("N")), path = Environment.GetEnvironmentVariable("PATH");
+		string bin = Harness.NewFolder(), path = Environment.GetEnvironmentVariable("PATH");
 		Directory.CreateDirectory(bin);
 		File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/opened\"\n");
 		File.SetUnixFileMode(Path.Combine(bin, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
@@ -174,7 +174,7 @@ public class SplashTests
 	{
 		Start s = Harness.Begin("Splash", before: () =>
 		{
-			Environment.SetEnvironmentVariable("WWW_ROOT", Path.Combine(Path.GetTempPath(), "backgammon-tests", Guid.NewGuid().ToString("N")));
+			Environment.SetEnvironmentVariable("WWW_ROOT", Harness.NewFolder());
 			Directory.CreateDirectory(Kept("Songs"));
 			File.WriteAllText(Kept("Songs/songs.txt"), "Morning Dice,quabeTix Band,95\nDoubles Blues,quabeTix Band,120\nBear Off,quabeTix Band,80");
 			File.WriteAllBytes(Kept("Songs/BearOff.ogg"), Enumerable.Repeat((byte)0xFF, 88200).ToArray());
