@@ -791,7 +791,7 @@ public class PlayerController : MonoBehaviour {
 			
 				if(!didMove){
 				
-					for(int i = 0; i < playerTwoOrder.Count - 1; i++){
+					for(int i = 0; i < playerTwoOrder.Count - (canBearOff ? 1 : 2); i++){
 						if(playerTwoOrder[i].childCount == 1 && 
 						(playerTwoOrder[i].GetChild(0).GetComponent<CheckerInfo>().playerOwner == 1)){
 							if(i - dice_1.faceSideUp >= 0 && dice_1.faceSideUp > 0 &&
@@ -865,7 +865,7 @@ public class PlayerController : MonoBehaviour {
 					
 				if(!didMove){
 				
-					for(int i = 0; i < playerTwoOrder.Count - 1; i++){
+					for(int i = 0; i < playerTwoOrder.Count - (canBearOff ? 1 : 2); i++){
 						if(playerTwoOrder[i].childCount > 0 &&
 						playerTwoOrder[i].GetChild(0).GetComponent<CheckerInfo>().playerOwner == 1){
 							if(i - dice_1.faceSideUp >= 0 && dice_1.faceSideUp > 0 &&
@@ -937,7 +937,7 @@ public class PlayerController : MonoBehaviour {
 					
 				if(!didMove){
 				
-					for(int i = 0; i < playerTwoOrder.Count - 1; i++){
+					for(int i = 0; i < playerTwoOrder.Count - (canBearOff ? 1 : 2); i++){
 						if(playerTwoOrder[i].childCount == 0){
 							if(i - dice_1.faceSideUp >= 0 && dice_1.faceSideUp > 0 &&
 							playerTwoOrder[i - dice_1.faceSideUp].childCount > 0 &&
@@ -1005,7 +1005,7 @@ public class PlayerController : MonoBehaviour {
 						}
 					}
 					
-					if(lastChecker != null){
+					if(!didMove && lastChecker != null){
 						Transform tempPoint = lastChecker.parent;
 
 						pickDropAudio.clip = pick;

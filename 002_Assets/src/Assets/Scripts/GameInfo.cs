@@ -437,7 +437,7 @@ public class GameInfo : MonoBehaviour
 		
 		if(tempChecker != null)
 		{
-			testY += Input.GetAxis("Horizontal");
+			testY = Input.GetAxis("Horizontal");
 			
 			tempChecker.RotateAround(tempChecker.position, tempChecker.up, testY);
 		}
