@@ -83,7 +83,7 @@ public class SplashTests
 	{
 		string bin = Harness.NewFolder(), path = Environment.GetEnvironmentVariable("PATH");
 		Directory.CreateDirectory(bin);
-		File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/opened\"\n");
+		File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\nhead -c 100000 /dev/zero >&2\necho \"$@\" > \"$(dirname \"$0\")/opened\"\n");
 		File.SetUnixFileMode(Path.Combine(bin, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
 		Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
 		try
@@ -92,8 +92,8 @@ public class SplashTests
 			s.Execute("wait 2");
 			Assert.Equal(("2.6.0.0", "9"), (PlayIntroSound.publishedversion, PlayIntroSound.publmayorversion));
 			Assert.Contains("Button 510,720 260x60 Download New Version", Lines());
-			s.Execute("click 640 750");
-			string url = "http://www.gamestudio.example/Backgammon/downloads/" + folder + "/Backgammon.zip";
+			Assert.True(System.Threading.Tasks.Task.Run(() => s.Execute("click 640 750")).Wait(10000)); // a browser that writes much to its error stream
+			string url = "https://www.gamestudio.example/Backgammon/downloads/" + folder + "/Backgammon.zip";
 			if (platform == RuntimePlatform.LinuxPlayer) Assert.Equal(url, File.ReadAllText(Path.Combine(bin, "opened")).Trim());
 			else Assert.Contains("[url] " + url, Harness.Output);
 		}

@@ -346,11 +346,11 @@ public class PlayIntroSound : MonoBehaviour
             if (GUI.Button(new Rect((correctx/2) - 130, correcty - 80, 260, 60), LanguageManager.GetText("Download New Version")))
             {
                 if (Application.platform == RuntimePlatform.OSXPlayer)
-					Application.OpenURL("http://www.gamestudio.example/" + gameNameURL + "/downloads/MacOSX/" + gameNameZIP + ".zip");
+					Application.OpenURL("https://www.gamestudio.example/" + gameNameURL + "/downloads/MacOSX/" + gameNameZIP + ".zip");
 				if (Application.platform == RuntimePlatform.WindowsPlayer)
-					Application.OpenURL("http://www.gamestudio.example/" + gameNameURL + "/downloads/Windows/" + gameNameZIP + ".zip");
+					Application.OpenURL("https://www.gamestudio.example/" + gameNameURL + "/downloads/Windows/" + gameNameZIP + ".zip");
 				if (Application.platform == RuntimePlatform.LinuxPlayer)
-					Shell.shell("xdg-open", "http://www.gamestudio.example/" + gameNameURL + "/downloads/Linux/" + gameNameZIP + ".zip");
+					Shell.shell("xdg-open", "https://www.gamestudio.example/" + gameNameURL + "/downloads/Linux/" + gameNameZIP + ".zip");
 			}
 		GUI.skin.label.alignment = TextAnchor.UpperLeft;
 	}

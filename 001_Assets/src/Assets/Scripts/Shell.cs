@@ -23,7 +23,9 @@ public class Shell : MonoBehaviour
 
     public static string shell(string filename, string arguments)
     {
-        var p = shellp(filename, arguments);
+        using var p = shellp(filename, arguments);
+        p.StandardInput.Close();
+        p.BeginErrorReadLine();
         var result = p.StandardOutput.ReadToEnd();
         p.WaitForExit();
         return result;
