@@ -11,7 +11,7 @@ public class SplashTests
 	static string Home => Environment.GetEnvironmentVariable("HOME");
 	static string Kept(string file) => Path.Combine(Home, "Library/Application Support/quabeTix Games/Backgammon", file);
 	static string Served(string file) => Path.Combine(AppContext.BaseDirectory, "www", file);
-	const string Langs = "www.baknogames.com/Backgammon/Languages/", Downloads = "www.gamestudio.example/Backgammon/downloads/";
+	const string Songs = "www.baknogames.com/audio/backgammonsongs.txt", Langs = "www.baknogames.com/Backgammon/Languages/", Downloads = "www.gamestudio.example/Backgammon/downloads/";
 
 	// A web server of the test's own (WWW_ROOT): a copy of the shipped one with some files changed (null: removed).
 	static void Server(params (string file, string text)[] changes)
@@ -117,11 +117,13 @@ public class SplashTests
 		Assert.DoesNotContain("Download New Version", string.Join("\n", Harness.Frames()));
 	}
 
-	[Fact]
-	public void NewerPacksAreDownloadedAndOnesNotOnTheServerLogged()
+	[Theory]
+	[InlineData(null)]
+	[InlineData("English,3\nFrench,3\nTurkish,2\n")] // fewer lines than the local list, a language it lacks, an empty line
+	public void NewerPacksAreDownloadedAndOnesNotOnTheServerLogged(string list)
 	{
-		string list = File.ReadAllText(Served(Langs + "version.txt")).Replace("English,2", "English,3").Replace("French,2", "French,3");
-		Start s = Harness.Begin("Splash", before: () => Server((Langs + "version.txt", list), (Langs + "English.txt", "Single Die Start = Roll a die\nEmail = E-mail")));
+		list ??= File.ReadAllText(Served(Langs + "version.txt")).Replace("English,2", "English,3").Replace("French,2", "French,3");
+		Start s = Harness.Begin("Splash", before: () => Server((Langs + "version.txt", list), (Langs + "English.txt", "Single Die Start = Roll a die\nEmail = E-mail"), (Langs + "Turkish.txt", "Email = E-posta")));
 		s.Execute("wait 6.1");
 		Assert.Equal("Single Die Start = Roll a die\nEmail = E-mail", File.ReadAllText(Kept("Languages/English.txt")));
 		Assert.Equal(("Roll a die", "E-mail"), (LanguageManager.GetText("Single Die Start"), LanguageManager.GetText("Email")));
@@ -129,19 +131,19 @@ public class SplashTests
 		Assert.Contains("[log] 404 Not Found", Harness.Output); // French,3 is listed but not served
 		Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Languages/French.txt")), File.ReadAllText(Kept("Languages/French.txt"))); // the shipped one
 		Assert.Contains(Lines(), l => l.StartsWith("Label 80,736 128x64 Player 1\\nRoll a die"));
+		Assert.Equal(list.Contains("Turkish"), File.Exists(Kept("Languages/Turkish.txt")));
 	}
 
-	[Fact]
-	public void UnreadableOrMissingVersionAnswersStillReachTheGame()
+	[Theory]
+	[InlineData("<html>Service Unavailable</html>")]
+	[InlineData("<html>Service Unavailable, please try again later</html>")]
+	public void UnreadableOrMissingVersionAnswersStillReachTheGame(string list)
 	{
-		Start s = Harness.Begin("Splash", before: () => Server((Langs + "version.txt", "<html>Service Unavailable</html>"), (Downloads + "mayorversion.txt", null), (Downloads + "version.txt", null)));
-		s.Execute("wait 14.9");
-		Assert.Equal("Splash", Application.loadedLevelName); // the language list can't be read: the languages never finish
-		Assert.False(LanguageManager.allDone);
-		Assert.Contains(Harness.Output, l => l.StartsWith("[error] IndexOutOfRangeException"));
+		Start s = Harness.Begin("Splash", before: () => Server((Langs + "version.txt", list), (Downloads + "mayorversion.txt", null), (Downloads + "version.txt", null)));
+		s.Execute("wait 6.1");
+		Assert.True(LanguageManager.allDone); // the language list can't be read: the languages finish all the same
 		Assert.Equal(("2.5.0.0", "8"), (PlayIntroSound.publishedversion, PlayIntroSound.publmayorversion));
 		Assert.DoesNotContain("Download New Version", string.Join("\n", Harness.Frames()));
-		s.Execute("wait 0.2"); // fifteen seconds at the latest
 		Assert.Equal("Game", Application.loadedLevelName);
 		Assert.Equal("Click a die to throw", LanguageManager.GetText("Single Die Start"));
 	}
@@ -149,7 +151,7 @@ public class SplashTests
 	[Fact]
 	public void TheRadioPlaysObfuscatedSongsOneAfterAnotherThroughSceneChanges()
 	{
-		Start s = Harness.Begin("Splash", before: () => PlayerPrefs.SetFloat("VolumeBG", 0.8f));
+		Start s = Harness.Begin("Splash", before: () => { PlayerPrefs.SetFloat("VolumeBG", 0.8f); Server((Songs, File.ReadAllText(Served(Songs)) + "\n")); }); // a list that ends in a new line
 		s.Execute("wait 5.9");
 		Assert.Empty(Radio()); // not during the splash
 		while (Radio().Length == 0 && Time.time < 20) s.Step();
@@ -169,19 +171,22 @@ public class SplashTests
 		Assert.Equal("About", Application.loadedLevelName);
 	}
 
-	[Fact]
-	public void OfflineTheRadioPlaysOnlyKeptSongs()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)] // on the network, but the song list can't be had
+	public void OfflineTheRadioPlaysOnlyKeptSongs(bool listFails)
 	{
-		Start s = Harness.Begin("Splash", before: () =>
+		Start s = Harness.Begin("Splash", seed: 5, before: () =>
 		{
-			Environment.SetEnvironmentVariable("WWW_ROOT", Harness.NewFolder());
+			if (listFails) Server(("www.baknogames.com/audio/backgammonurl.txt", null));
+			else Environment.SetEnvironmentVariable("WWW_ROOT", Harness.NewFolder());
 			Directory.CreateDirectory(Kept("Songs"));
-			File.WriteAllText(Kept("Songs/songs.txt"), "Morning Dice,quabeTix Band,95\nDoubles Blues,quabeTix Band,120\nBear Off,quabeTix Band,80");
+			File.WriteAllText(Kept("Songs/songs.txt"), "Morning Dice,quabeTix Band,1\nDoubles Blues,quabeTix Band,1\nBear Off,quabeTix Band,1\n");
 			File.WriteAllBytes(Kept("Songs/BearOff.ogg"), Enumerable.Repeat((byte)0xFF, 88200).ToArray());
 			File.WriteAllBytes(Kept("Songs/DoublesBlues.ogg"), Enumerable.Repeat((byte)0xFF, 2 * 88200).ToArray());
 		});
-		s.Execute("wait 12");
-		Assert.Equal(new[] { "[audio] RadioStation Temp" }, Radio());
+		s.Execute("wait 24");
+		Assert.Equal(Enumerable.Repeat("[audio] RadioStation Temp", 4), Radio()); // the kept songs again and again, the list started anew once both have played
 		AudioClip clip = Harness.Named("RadioStation").GetComponent<AudioSource>().clip;
 		Assert.Contains(clip.length, new[] { 1f, 2f }); // Bear Off or Doubles Blues, never Morning Dice
 		Assert.False(File.Exists(Kept("Songs/Temp.ogg")));

@@ -69,7 +69,7 @@ public IEnumerator StartSequence(){
  StartCoroutine(LoadLanguage(GUISettingss.defaultLanguage));
  StartCoroutine(GetNewLangs());
   while(!getDone) yield return null;
-  StartCoroutine(LoadLanguage(GUISettingss.defaultLanguage));
+  yield return StartCoroutine(LoadLanguage(GUISettingss.defaultLanguage));
   
  allDone = true;
 }
@@ -84,6 +84,7 @@ public void SaveLangs(){
 public IEnumerator GetNewLangs () {
 WWW urllangs = new WWW(langsURL +  "version.txt");
 yield return urllangs;
+try {
 if (!string.IsNullOrEmpty(urllangs.error)) Debug.Log(urllangs.error);
 	else 
 	{
@@ -95,24 +96,25 @@ if (!string.IsNullOrEmpty(urllangs.error)) Debug.Log(urllangs.error);
 		
 		string[] onlines  = newLangVersions.Split("\n"[0]);
 		string[] lines  = GUISettingss.langsVersions.Split("\n"[0]);
-		for(int i = 0;i<lines.Length;i++)
+		for(int i = 0;i<onlines.Length;i++)
 		{
 			string[] newlLangInfo = onlines[i].Split(","[0]);
-			string[] langInfo = lines[i].Split(","[0]);
+			if (newlLangInfo.Length<2) continue;
+			string[] langInfo = (Array.Find(lines, line => line.Split(","[0])[0] == newlLangInfo[0]) ?? string.Empty).Split(","[0]);
 			int newVer = int.Parse(newlLangInfo[1]);
 			int oldVer;
-			if (langInfo.Length>0) oldVer = int.Parse(langInfo[1]);
+			if (langInfo.Length>1) oldVer = int.Parse(langInfo[1]);
 			 else oldVer = 1;
 			
 				if(newVer>oldVer)
 				{
 				
-				WWW www = new WWW(langsURL + langInfo[0]+ ".txt");
+				WWW www = new WWW(langsURL + newlLangInfo[0]+ ".txt");
 				yield return www;
 				if (!string.IsNullOrEmpty(www.error)) Debug.Log( www.error);
 					else {
 					byte[] theFile = www.bytes; 
-					File.WriteAllBytes(langspath + separator + Path.GetFileName(langInfo[0])+".txt", theFile); 
+					File.WriteAllBytes(langspath + separator + Path.GetFileName(newlLangInfo[0])+".txt", theFile); 
 					 
 					}
 				}
@@ -121,7 +123,9 @@ if (!string.IsNullOrEmpty(urllangs.error)) Debug.Log(urllangs.error);
 		GUISettingss.langsVersions = newLangVersions;
 		}
 	}	
+} finally {
 getDone = true;
+}
 } 
 
 public static IEnumerator LoadLanguage(int lang){ 
@@ -139,7 +143,7 @@ public static IEnumerator LoadLanguage(int lang){
 				string Key = lines[i].Split(new String[]{" = "}, StringSplitOptions.None)[0]; 
 				string Trn = lines[i].Split(new String[]{" = "}, StringSplitOptions.None)[1];  
 				Trn = Trn.Replace("#n","\n") ;
-				langPack.Add(Key, Trn); 
+				langPack[Key] = Trn; 
 			} 
 } 
 

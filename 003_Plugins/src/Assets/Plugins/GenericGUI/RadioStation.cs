@@ -69,7 +69,7 @@ if(!System.IO.Directory.Exists(songspath)) System.IO.Directory.CreateDirectory(s
   float starttime =Time.time;
  while(status == string.Empty && Time.time - starttime <  10*Time.timeScale) yield return null;
  if(status == "failed" ||!(Time.time - starttime <  10*Time.timeScale)) offline = true;
-	if(Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork) offline = true;
+	else if(Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork) offline = true;
 	else offline = false;
 	
 	
@@ -153,7 +153,9 @@ string[] songinfo = song1.Split(","[0]);
 string nameonly = Path.GetFileName(songinfo[0].Replace(" ",string.Empty));
 songfilename = nameonly + ext;
 
-while(played(song1) || (offline && !File.Exists(songspath+separator+songfilename))){
+while(played(song1) || songinfo.Length<3 || (offline && !File.Exists(songspath+separator+songfilename))){
+ if(!played(song1)) playedSongs.Add(song1);
+ if(listsongs.Length == playedSongs.Count) playedSongs.Clear();
  song1 = listsongs[Random.Range (0, listsongs.Length)];
  songinfo = song1.Split(","[0]);
  nameonly = Path.GetFileName(songinfo[0].Replace(" ",string.Empty));
