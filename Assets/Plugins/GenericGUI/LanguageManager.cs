@@ -98,10 +98,10 @@ if (!string.IsNullOrEmpty(urllangs.error)) Debug.Log(urllangs.error);
 		string[] lines  = GUISettingss.langsVersions.Split("\n"[0]);
 		for(int i = 0;i<onlines.Length;i++)
 		{
-			string[] newlLangInfo = onlines[i].Split(","[0]);
-			if (newlLangInfo.Length<2) continue;
-			string[] langInfo = (Array.Find(lines, line => line.Split(","[0])[0] == newlLangInfo[0]) ?? string.Empty).Split(","[0]);
-			int newVer = int.Parse(newlLangInfo[1]);
+			string[] newLangInfo = onlines[i].Split(","[0]);
+			if (newLangInfo.Length<2) continue;
+			string[] langInfo = (Array.Find(lines, line => line.Split(","[0])[0] == newLangInfo[0]) ?? string.Empty).Split(","[0]);
+			int newVer = int.Parse(newLangInfo[1]);
 			int oldVer;
 			if (langInfo.Length>1) oldVer = int.Parse(langInfo[1]);
 			 else oldVer = 1;
@@ -109,12 +109,12 @@ if (!string.IsNullOrEmpty(urllangs.error)) Debug.Log(urllangs.error);
 				if(newVer>oldVer)
 				{
 				
-				WWW www = new WWW(langsURL + newlLangInfo[0]+ ".txt");
+				WWW www = new WWW(langsURL + newLangInfo[0]+ ".txt");
 				yield return www;
 				if (!string.IsNullOrEmpty(www.error)) Debug.Log( www.error);
 					else {
 					byte[] theFile = www.bytes; 
-					File.WriteAllBytes(langspath + separator + Path.GetFileName(newlLangInfo[0])+".txt", theFile); 
+					File.WriteAllBytes(langspath + separator + Path.GetFileName(newLangInfo[0])+".txt", theFile); 
 					 
 					}
 				}
@@ -159,24 +159,23 @@ public static string GetText(string key)
 
 public static string HindiFixer(string originalText ){
 string[] words = originalText.Split(' ');
-char ee = 'ि';
-string tartunovela = '\u093F'+string.Empty;
+char vowelSignI = 'ि';
+string vowelSignIText = '\u093F'+string.Empty;
 for(int i = 0;i<words.Length;i++){
- if(words[i].Contains(tartunovela)){
+ if(words[i].Contains(vowelSignIText)){
  char[] tempBuff = words[i].ToCharArray();
 
  for(int j = 0 ; j< tempBuff.Length;j++){
-     if((short)tempBuff[j] == ee){
-  tempBuff[j] = (char)(short)tempBuff[j-1];
-  tempBuff[j-1] = ee;
+     if(tempBuff[j] == vowelSignI){
+  tempBuff[j] = tempBuff[j-1];
+  tempBuff[j-1] = vowelSignI;
   }
      }
     words[i] = new string(tempBuff);
 
  }
 }
-originalText  = string.Join(" ",words);
-return originalText;
+return string.Join(" ",words);
 }
 
 }
