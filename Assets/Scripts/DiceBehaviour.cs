@@ -76,9 +76,9 @@ public class DiceBehaviour : MonoBehaviour {
 		//if it's thrown then start calculating his position and possible directions.
 		if(isThrown)
 		{
-			//numberOze will contain every face side of the dice,.... some of the numbers are switched to
+			//faceNumbers will contain every face side of the dice,.... some of the numbers are switched to
 			//ensure all the dices' sides behaviors as expected
-			int[] numberOze = {1, 2, 5, 3, 4, 6};
+			int[] faceNumbers = {1, 2, 5, 3, 4, 6};
 			
 			//calculating dice horizontal angle from the table
 			float upA = Vector3.Dot(transform.forward, Vector3.up);
@@ -95,42 +95,42 @@ public class DiceBehaviour : MonoBehaviour {
 			//if facing value 6 then
 			if(upA >= 0.99f)  
 			{
-				faceSideUp = numberOze[5];
+				faceSideUp = faceNumbers[5];
 				finalRotation = new Vector3(270,0,0);
 			}
 			
 			//if facing value 1 then
 			if(upA <= -0.99f) 
 			{
-				faceSideUp = numberOze[0];
+				faceSideUp = faceNumbers[0];
 				finalRotation = new Vector3(90,0,0);
 			}
 			
 			//if facing value 2 then
 			if(upB >= 0.99f)  
 			{
-				faceSideUp = numberOze[1];
+				faceSideUp = faceNumbers[1];
 				finalRotation = new Vector3(0,0,90);
 			}
 			
 			//if facing value 5 then
 			if(upB <= -0.99f) 
 			{
-				faceSideUp = numberOze[2];
+				faceSideUp = faceNumbers[2];
 				finalRotation = new Vector3(0,0,270);
 			}
 			
 			//if facing value 3 then
 			if(upC >= 0.99f)  
 			{
-				faceSideUp = numberOze[3];
+				faceSideUp = faceNumbers[3];
 				finalRotation = new Vector3(0,0,0);
 			}
 			
 			//if facing value 4 then
 			if(upC <= -0.99f) 
 			{
-				faceSideUp = numberOze[4];
+				faceSideUp = faceNumbers[4];
 				finalRotation = new Vector3(0,0,180);
 			}
 
