@@ -62,44 +62,31 @@ public class GUIInstructions : MonoBehaviour
 			+ ArabicSupport.ArabicFixer.Fix("إذا لم يوجد هناك فيش على النقطة المشار إليها بالرقم على الزهرة، فيجب على اللاعب أن يقوم بحركة قانونية باستخدام \nفيشة على نقطة ذات عدد أعلى. وإذا لم يكن هناك فيش على النقاط الأعلى فيسمح للاعب (ولكن ليس مطلوب منه) بإخراج\n فيشة من أعلى نقطة والتي تقع عليها واحدة من فيشه. واللاعب غير ملزم بإخراج الفيش إذا كان يستطيع القيام بحركة قانونية \nأخرى.") + "\n\n"
 			+ ArabicSupport.ArabicFixer.Fix("يجب أن تكون كافة فيشه النشطة في لوحته الداخلية ليقوم بالإخراج. وإذا ضربت فيشة خلال عملية الإخراج فيجب على\n اللاعب أن يرجع تلك الفيشة إلى لوحته الداخلة قبل استكمال الإخراج. واللاعب الذي يقوم بإخراج الخمسة عشر فيشة يربح\n اللعبة. ");
 		translations[11] = hindi.text;
-		GUIContent gUIContent = new GUIContent(translations[0]);
-		textheight[0] = (int)CustomTextBox.CalcHeight(gUIContent, 950f);
-		GUIContent gUIContent2 = new GUIContent(translations[1]);
-		textheight[1] = (int)CustomTextBox.CalcHeight(gUIContent2, 950f);
-		GUIContent gUIContent3 = new GUIContent(translations[2]);
-		textheight[2] = (int)CustomTextBox.CalcHeight(gUIContent3, 950f);
-		GUIContent gUIContent4 = new GUIContent(translations[3]);
-		textheight[3] = (int)CustomTextBox.CalcHeight(gUIContent4, 950f);
-		GUIContent gUIContent5 = new GUIContent(translations[4]);
-		textheight[4] = (int)CustomTextBox.CalcHeight(gUIContent5, 950f);
-		GUIContent gUIContent6 = new GUIContent(translations[5]);
-		textheight[5] = (int)CustomTextBox.CalcHeight(gUIContent6, 950f);
-		GUIContent gUIContent7 = new GUIContent(translations[6]);
-		textheight[6] = (int)CustomTextBox.CalcHeight(gUIContent7, 950f);
-		GUIContent gUIContent8 = new GUIContent(translations[7]);
-		textheight[7] = (int)CustomTextBox.CalcHeight(gUIContent8, 950f);
-		GUIContent gUIContent9 = new GUIContent(translations[8]);
-		textheight[8] = (int)CustomTextBox.CalcHeight(gUIContent9, 950f);
-		GUIContent gUIContent10 = new GUIContent(translations[9]);
-		textheight[9] = (int)CustomTextBox.CalcHeight(gUIContent10, 950f);
-		GUIContent gUIContent11 = new GUIContent(translations[10]);
-		textheight[10] = (int)CustomTextBox.CalcHeight(gUIContent11, 950f);
-		GUIContent gUIContent12 = new GUIContent(translations[11]);
-		textheight[11] = (int)CustomTextBox.CalcHeight(gUIContent12, 950f);
+		textheight[0] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[0]), 950f);
+		textheight[1] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[1]), 950f);
+		textheight[2] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[2]), 950f);
+		textheight[3] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[3]), 950f);
+		textheight[4] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[4]), 950f);
+		textheight[5] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[5]), 950f);
+		textheight[6] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[6]), 950f);
+		textheight[7] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[7]), 950f);
+		textheight[8] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[8]), 950f);
+		textheight[9] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[9]), 950f);
+		textheight[10] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[10]), 950f);
+		textheight[11] = (int)CustomTextBox.CalcHeight(new GUIContent(translations[11]), 950f);
 	}
 
 	public virtual void Update()
 	{
 		if (mobile)
 		{
-			int i = 0;
 			Touch[] touches = Input.touches;
-			for (int length = touches.Length; i < length; i++)
+			for (int i = 0; i < touches.Length; i++)
 			{
 				if (touches[i].phase == TouchPhase.Moved)
 				{
 					textscroll += touches[i].deltaPosition.y;
-					if (!(textscroll <= (float)textheight[GUISettingss.defaultLanguage]))
+					if (!(textscroll <= textheight[GUISettingss.defaultLanguage]))
 					{
 						textscroll = textheight[GUISettingss.defaultLanguage];
 					}
@@ -117,15 +104,9 @@ public class GUIInstructions : MonoBehaviour
 	{
 		maxwidth = Screen.width;
 		maxheight = Screen.height;
-		bool flag = Application.platform == RuntimePlatform.IPhonePlayer;
-		if (!flag)
+		if (Screen.width < GUISettingss.widthLimit || mobile)
 		{
-			flag = Application.platform == RuntimePlatform.Android;
-		}
-		bool flag2 = flag;
-		if (Screen.width < GUISettingss.widthLimit || flag2)
-		{
-			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0f, 1f, 0f)), new Vector3(1f * (float)Screen.width / (float)GUISettingss.widthLimit, 1f * (float)Screen.width / (float)GUISettingss.widthLimit, 1f));
+			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0f, 1f, 0f)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1f));
 			maxwidth = GUISettingss.widthLimit;
 			maxheight = GUISettingss.widthLimit * Screen.height / Screen.width;
 		}
