@@ -82,10 +82,10 @@ public class PlayIntroSound : MonoBehaviour
         
         var number = 0;
         if (appStore == AppStore.TresDm)
-            number = 5;
+            number = gLanguages.Spanish;
             
         var name = Application.systemLanguage.ToString();
-        for (var i = 0; i < 12; i++)
+        for (var i = 0; i < LanguageManager.langNames.Length; i++)
             if (LanguageManager.langNames[i] == name)
                 number = i;
 
@@ -306,7 +306,7 @@ public class PlayIntroSound : MonoBehaviour
 	    else
 	        GUIAbout.unlocked = false;
 		
-        if ((int) appStore == 0)
+        if (appStore == AppStore.quabetix)
         {
             var www = new WWW("http://www.gamestudio.example/" + gameNameURL + "/downloads/version.txt");
             yield return www;
@@ -342,7 +342,7 @@ public class PlayIntroSound : MonoBehaviour
 		GUI.skin = skinrest;
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
 		GUI.Label(new Rect((correctx/2) - 200, correcty * 0.1f, 400, 50), messageString);
-        if ((int) appStore == 0 && publmayorversion != mayorversion)
+        if (appStore == AppStore.quabetix && publmayorversion != mayorversion)
             if (GUI.Button(new Rect((correctx/2) - 130, correcty - 80, 260, 60), LanguageManager.GetText("Download New Version")))
             {
                 if (Application.platform == RuntimePlatform.OSXPlayer)
