@@ -201,10 +201,10 @@ tduration = int.Parse(songinfo[2]);
   if(string.IsNullOrEmpty(www.error)) File.WriteAllBytes(songspath + separator + songfilename , theFile);
   }
 
- public bool played(object songnumber){
+ public bool played(object songline){
  bool p = false;
  for(int i = 0;i<playedSongs.Count;i++)
- if(object.Equals(playedSongs[i], songnumber)) p = true;
+ if(object.Equals(playedSongs[i], songline)) p = true;
  return p;
  
 }
