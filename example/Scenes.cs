@@ -1,4 +1,4 @@
-// The four scenes: the objects, components and inspector values that the scripts need (DESIGN section 3).
+// The four scenes: the objects, components and inspector values that the scripts need.
 using System;
 using System.Collections;
 using System.Collections.Generic;
